@@ -67,7 +67,7 @@ namespace FehuServerNotice
             Vector2 size=host.rect.size;
             // Converts canvas units to pixels, so TopInset and FitScale work in canvas-space units
             // while screenPanel is in pixels.
-            float baseScale=Mathf.Min((float)Screen.width/Mathf.Max(1,size.x),(float)Screen.height/Mathf.Max(1,size.y));
+            float baseScale=Mathf.Min(Screen.width/Mathf.Max(1,size.x),Screen.height/Mathf.Max(1,size.y));
             baseScale=Mathf.Max(0.01f,baseScale);
             drawScale=baseScale*NoticeLayout.FitScale(Screen.width/baseScale,Screen.height/baseScale,uiScale,panelHeight);
             float width=NoticeLayout.DesignWidth*drawScale,height=panelHeight*drawScale;
@@ -108,12 +108,11 @@ namespace FehuServerNotice
         private void DrawPanel(int id)
         {
             // Coordinates are in design units. The matrix set in Draw scales them to the screen.
-            Rect panel=new Rect(0,0,940,panelHeight);
+            Rect panel=new Rect(0,0,NoticeLayout.DesignWidth,panelHeight);
             Solid(panel,new Color(0.38f,0.29f,0.17f,1f));
             Solid(new Rect(2,2,panel.width-4,panel.height-4),new Color(0.075f,0.06f,0.04f,1f));
             GUI.Label(new Rect(30,14,panel.width-60,32),content.Title,titleStyle);
-            Rect rune=new Rect((panel.width-24f)/2f,47,24,20);
-            DrawFehuRune(rune);
+            DrawFehuRune(new Rect((panel.width-24f)/2f,47,24,20));
             Solid(new Rect(32,NoticeLayout.TopInset,panel.width-64,1),new Color(0.6f,0.44f,0.22f,0.7f));
             for(int index=0;index<content.Paragraphs.Length;index++){
                 NoticeParagraph paragraph=content.Paragraphs[index];
