@@ -17,8 +17,8 @@ namespace FehuServerNotice
         internal static NoticeDocument LoadOrCreate(string path, Action<string> warn)
         {
             try {
-                if (!System.IO.File.Exists(path)) CreateDefaultFile(path);
-                using (FileStream stream = System.IO.File.OpenRead(path)) {
+                if (!File.Exists(path)) CreateDefaultFile(path);
+                using (FileStream stream = File.OpenRead(path)) {
                     // Caps reading at 128 KiB, because the reader quotas below are set to Max.
                     if (stream.Length > MaximumFileBytes) throw new InvalidDataException("Notice JSON exceeds 128 KiB.");
                     // Skips a UTF-8 byte-order mark if present. Otherwise the stream is rewound so
@@ -32,7 +32,7 @@ namespace FehuServerNotice
                     }
                 }
             } catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is UnauthorizedAccessException ||
-                ex is System.Runtime.Serialization.SerializationException || ex is System.Xml.XmlException || ex is FormatException) {
+                ex is System.Runtime.Serialization.SerializationException || ex is XmlException || ex is FormatException) {
                 if (warn != null) warn("Notice text JSON could not be loaded; using built-in text. " + ex.Message);
                 return NoticeContent.CreateDefault();
             }
@@ -58,7 +58,7 @@ namespace FehuServerNotice
 
         private static void CreateDefaultFile(string path)
         {
-            System.IO.Directory.CreateDirectory(Path.GetDirectoryName(path));
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             // Writes to a unique temp file and then moves it into place, so a crash never leaves a
             // half-written notice file at the real path.
             string temporary = path + "." + Guid.NewGuid().ToString("N") + ".tmp";
@@ -72,8 +72,8 @@ namespace FehuServerNotice
                 }
                 // Move throws if another process created the file meanwhile. The finally block
                 // still removes the temp file, and the caller falls back to built-in text.
-                System.IO.File.Move(temporary, path);
-            } finally { if (System.IO.File.Exists(temporary)) System.IO.File.Delete(temporary); }
+                File.Move(temporary, path);
+            } finally { if (File.Exists(temporary)) File.Delete(temporary); }
         }
     }
 }
